@@ -556,6 +556,9 @@ namespace BulkUserDelete
         private void UpdateGridDisplay()
         {
             // Cosmetics
+            // (Mono looks columns up by name case-sensitively: give them the names used below)
+            foreach (DataGridViewColumn oCol in ConnectionRecordsDataGrid.Columns)
+                oCol.Name = new[] { "Alias", "FirstName", "LastName", "DTMFAccessID", "DisplayName", "CallHandlerObjectId" }.FirstOrDefault(oName => oName.Equals(oCol.Name, StringComparison.OrdinalIgnoreCase)) ?? oCol.Name;
             ConnectionRecordsDataGrid.Columns["selected"].HeaderText = " ";
             ConnectionRecordsDataGrid.Columns["Alias"].HeaderText = "Alias";
             ConnectionRecordsDataGrid.Columns["FirstName"].HeaderText = "First Name";

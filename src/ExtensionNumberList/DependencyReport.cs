@@ -7,7 +7,7 @@ using System.IO;
 using System.Data.OleDb;
 using System.Diagnostics;
 using System.Net;
-using Calranex.Utility;
+using Cisco.Utility;
 
 namespace BulkUserDelete
 
@@ -18,7 +18,7 @@ namespace BulkUserDelete
         readonly OleDbConnection oMDBConnection = new OleDbConnection();
         readonly OdbcCommand sqlCommand = new OdbcCommand();
         OleDbCommand OLECmd;
-        private readonly Calranex.Unity.Connection.ConnectionServer _connectionServer = new Calranex.Unity.Connection.ConnectionServer();
+        private readonly Cisco.Unity.Connection.ConnectionServer _connectionServer = new Cisco.Unity.Connection.ConnectionServer();
         public void CreateReportDatabase()
         {
             var execLocation = Directory.GetParent(Application.ExecutablePath);

@@ -4,8 +4,8 @@ using System.Diagnostics;
 using System.IO;
 using System.Data.Odbc;
 using System.Windows.Forms;
-using Calranex.Utility;
-using Calranex.Unity.Connection;
+using Cisco.Utility;
+using Cisco.Unity.Connection;
 
 namespace BulkUserDelete
 {

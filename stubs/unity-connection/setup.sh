@@ -1,0 +1,30 @@
+#!/bin/sh
+# STAND-IN Unity Connection server: starts the local PostgreSQL server if it is down and (re)creates
+# the directory database (unitydirdb) and the mailbox store (unitymbxdb1), with the login role and
+# the sample data. Run as root. The program then logs in with server localhost, alias cucadmin,
+# password cucadmin1.
+set -e
+here=$(cd "$(dirname "$0")" && pwd)
+cluster=$(pg_lsclusters -h | awk 'NR == 1 { print $1 " " $2 }')
+if [ -z "$cluster" ]; then
+    pg_createcluster 15 main
+    cluster="15 main"
+fi
+pg_lsclusters -h | awk 'NR == 1 { exit $4 == "online" ? 0 : 1 }' || pg_ctlcluster $cluster start
+
+sql() { runuser -u postgres -- psql -q -v ON_ERROR_STOP=1 "$@"; }
+sql -d postgres <<SQL
+SET client_min_messages = warning;
+DROP DATABASE IF EXISTS unitydirdb;
+DROP DATABASE IF EXISTS unitymbxdb1;
+DROP ROLE IF EXISTS cucadmin;
+CREATE ROLE cucadmin LOGIN PASSWORD 'cucadmin1';
+CREATE DATABASE unitydirdb OWNER cucadmin;
+CREATE DATABASE unitymbxdb1 OWNER cucadmin;
+SQL
+export PGOPTIONS="-c role=cucadmin -c client_min_messages=warning"
+sql -d unitydirdb -f "$here/directory.sql"
+sql -d unitymbxdb1 -f "$here/mailstore.sql"
+sql -d unitydirdb -f "$here/sample-directory.sql"
+sql -d unitymbxdb1 -f "$here/sample-mailstore.sql"
+echo "Stand-in Unity Connection server ready: server localhost, alias cucadmin, password cucadmin1"
