@@ -15,8 +15,8 @@ pg_lsclusters -h | awk 'NR == 1 { exit $4 == "online" ? 0 : 1 }' || pg_ctlcluste
 sql() { runuser -u postgres -- psql -q -v ON_ERROR_STOP=1 "$@"; }
 sql -d postgres <<SQL
 SET client_min_messages = warning;
-DROP DATABASE IF EXISTS unitydirdb;
-DROP DATABASE IF EXISTS unitymbxdb1;
+DROP DATABASE IF EXISTS unitydirdb WITH (FORCE);
+DROP DATABASE IF EXISTS unitymbxdb1 WITH (FORCE);
 DROP ROLE IF EXISTS cucadmin;
 CREATE ROLE cucadmin LOGIN PASSWORD 'cucadmin1';
 CREATE DATABASE unitydirdb OWNER cucadmin;
