@@ -98,9 +98,9 @@ namespace BulkUserDelete.Tests
         }
 
         // Lets the pages handle pending events; waits for the window manager to activate a page just shown.
-        public static void Settle()
+        public static void Settle(Form pShown = null)
         {
-            for (int i = 0; i < 40 && (i < 4 || Form.ActiveForm == null); i++)
+            for (int i = 0; i < 80 && (i < 4 || Form.ActiveForm == null || (pShown != null && Form.ActiveForm != pShown)); i++)
             {
                 Application.DoEvents();
                 Thread.Sleep(25);
@@ -124,8 +124,10 @@ namespace BulkUserDelete.Tests
                 }
                 else if (form is FrmSelectObjectFromConnection dialog && OnSearchDialog != null)
                 {
+                    // out of the timer's tick, so that the timer answers the message boxes the dialog opens
                     _handledDialogs.Add(form);
-                    OnSearchDialog(dialog);
+                    Action<FrmSelectObjectFromConnection> handler = OnSearchDialog;
+                    form.BeginInvoke(new MethodInvoker(() => handler(dialog)));
                 }
             }
         }

@@ -111,7 +111,7 @@ namespace BulkUserDelete.Tests
         {
             Page3_SelectReportOptions page = Page3_SelectReportOptions.Default;
             Wizard.Run(() => { page.Show(); page.textReportFilePath.Text = ""; page.checkDontGenerateADependencyReport.Checked = false; });
-            Wizard.Settle();
+            Wizard.Run(() => Wizard.Settle(page));
             Assert.False(Wizard.Run(() => page.bOKToProceed()));
             Assert.Contains("select a file location", Wizard.LastMessage);
 
