@@ -3,7 +3,8 @@
 // place of System.Data's own (the compiler prefers types of this compilation: warning CS0436).
 // They hand the SQL to SQLite through its ODBC driver ("SQLite3", Debian's libsqliteodbc): the
 // "Data Source" of the connection string is the database file, an SQLite file that keeps the
-// .mdb name the program looks for. Only the members that the program calls are here.
+// .mdb name the program looks for; backslashes in its path are taken as the folder separator.
+// Only the members that the program calls are here.
 using System.Collections;
 using System.Collections.Generic;
 using System.Data;
@@ -36,7 +37,8 @@ namespace System.Data.OleDb
             {
                 throw new InvalidOperationException("The connection string names no Data Source.");
             }
-            Odbc.ConnectionString = "Driver=SQLite3;Database=" + file + ";";
+            // a Windows path ("folder\\file.mdb") names the same file here
+            Odbc.ConnectionString = "Driver=SQLite3;Database=" + file.ToString().Replace('\\', System.IO.Path.DirectorySeparatorChar) + ";";
             Odbc.Open();
         }
 

@@ -128,7 +128,7 @@ namespace BulkUserDelete
                             @" And  tbl_callaction.targethandlerobjectid='" + strCallHandlerObjectID + "'";
                     strSQL += @" UNION SELECT tbl_handler.displayname,tbl_handler.objectid," + ((int)DependencyTypeEnum.CallHandlerTemplate) + @" as ObjectType, 'CALL HANDLER TEMPLATE' as ObjectTypeName, 'After greeting action destination' as LinkDescription " +
                             " FROM tbl_greeting, tbl_handler, tbl_callhandler, tbl_callaction WHERE " +
-                            "  tbl_handler.objectid=tbl_callhandler.objectid AND tbl_greeting.callhandlerobjectid = tbl_callhandler.objectid" +
+                            "  tbl_handler.objectid=tbl_callhandler.objectid AND tbl_greeting.callhandlerobjectid = tbl_callhandler.objectid AND tbl_greeting.aftergreetingcallactionobjectid=tbl_callaction.objectid" +
                             " AND tbl_callhandler.istemplate = 1 " +
                             @" And  tbl_callhandler.isprimary = 0 " +
                             @" And  tbl_callaction.targethandlerobjectid='" + strCallHandlerObjectID + "'";

@@ -12,14 +12,16 @@ namespace BulkUserDelete.Tests
         private const string ReplacementUserId = "u0000000-0000-0000-0000-000000000002";
         private static Page4_SelectUsers Page => Page4_SelectUsers.Default;
 
-        // Opens page 4 for a delete (or a reset) with the sample replacement user chosen on page 2.
-        internal static void OpenPage4(bool pReset = false)
+        // Opens page 4 for a delete (or a "report" or "reset") on the sample data, with the sample replacement user chosen on page 2.
+        internal static void OpenPage4(string pOperation = "delete")
         {
+            Wizard.ReloadServer();
             Wizard.Login();
             Wizard.Run(() =>
             {
-                Page1_MainForm.Default.radioDeleteUsersWithMailboxes.Checked = !pReset;
-                Page1_MainForm.Default.radioResetUsersWithMailboxes.Checked = pReset;
+                Page1_MainForm.Default.radioDeleteUsersWithMailboxes.Checked = pOperation == "delete";
+                Page1_MainForm.Default.radioReportUsersWithMailboxes.Checked = pOperation == "report";
+                Page1_MainForm.Default.radioResetUsersWithMailboxes.Checked = pOperation == "reset";
                 Page2_ChooseReplacementUser.Default.textReplacementObjectID.Text = ReplacementUserId;
                 Page1_MainForm.Default.Hide();
                 Page.Show();
@@ -40,6 +42,18 @@ namespace BulkUserDelete.Tests
             return GridAliases();
         }
 
+        // Checks the users with these aliases in the grid, as clicks on their check cells do.
+        internal static void CheckUsers(params string[] pAliases)
+        {
+            Wizard.Run(() =>
+            {
+                foreach (DataGridViewRow row in Page.ConnectionRecordsDataGrid.Rows)
+                {
+                    row.Cells["selected"].Value = pAliases.Contains(row.Cells["Alias"].Value.ToString());
+                }
+            });
+        }
+
         internal static string[] GridAliases(bool pCheckedOnly = false)
         {
             return Wizard.Run(() => Page.ConnectionRecordsDataGrid.Rows.Cast<DataGridViewRow>()
@@ -56,7 +70,6 @@ namespace BulkUserDelete.Tests
         [Fact]
         public void SelectionsFillTheGridWithExactlyTheUsersTheyName()
         {
-            Wizard.ReloadServer();
             OpenPage4();
             Assert.Equal(new[] { "bbanner", "bwayne", "ckent", "dprince", "hpotts", "jdoe", "nromanoff", "pparker", "srogers", "tstark" }, Add("All Users"));
             Assert.Equal("Users in grid: 10", Wizard.Run(() => Page.lblRowsInGrid.Text));
@@ -70,7 +83,7 @@ namespace BulkUserDelete.Tests
             Assert.Equal("Users in grid: 0", Wizard.Run(() => Page.lblRowsInGrid.Text));
 
             // undeletable users show only when resetting
-            OpenPage4(pReset: true);
+            OpenPage4("reset");
             string[] aliases = Add("All Users");
             Assert.Contains("operator", aliases);
             Assert.Contains("undeliverablemessagesmailbox", aliases);

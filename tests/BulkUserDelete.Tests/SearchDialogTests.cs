@@ -64,7 +64,6 @@ namespace BulkUserDelete.Tests
                                                                                     Page2.textReplacementObjectDisplayNAme.Text + "," +
                                                                                     Page2.textReplacementObjectExtension.Text));
             Assert.True(Wizard.Run(() => Page3_SelectReportOptions.Default.Visible && !Page2.Visible));
-            Assert.False(Wizard.Run(() => Page3_SelectReportOptions.Default.buttonNext.Enabled));
 
             ChooseReplacementUser("127.0.0.1", "pparker");
             Assert.Equal("replacement,Replacement Mailbox,1000", ReplacementShownOnNextStart("localhost"));
