@@ -294,8 +294,8 @@ namespace BulkUserDelete
                     if (System.Windows.Forms.MessageBox.Show("Are you sure you want to stop the bulk reset operation?  Press Yes to cancel the operation, no to continue.", "Cancel Bulk Reset?", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
                     {
                         Logger.Log("*** User aborted the bulk reset operation ****", true, true, false, false, false, false, false);
+                        return true;
                     }
-                    return true;
                 }
             }
             return false;
@@ -1068,7 +1068,7 @@ namespace BulkUserDelete
 	    Logger.Log("    * Setting user for first time enrollment on next login from the phone *", true, true, false, false, false, false, false);
 	    _dbFunctions.StartNewCommand("csp_subscribermodify", true);
 	    _dbFunctions.AddCommandParam("pObjectID", OdbcType.Char,strSubscriberObjectID);
-	    _dbFunctions.AddCommandParam("pIsVMEnrolled", OdbcType.SmallInt, "1");
+	    _dbFunctions.AddCommandParam("pIsVMEnrolled", OdbcType.SmallInt, "0");
 	    DbFetchResult fetchResult = _dbFunctions.ExecuteProc();
 	    if (fetchResult.Successful == false)
 	    {
