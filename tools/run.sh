@@ -15,7 +15,8 @@ sh stubs/unity-connection/setup.sh
 # a display with a window manager: without one Mono never raises Form.Activated
 if [ "$1" = "test" ] || [ -z "$DISPLAY" ]; then
     export DISPLAY=:97
-    if [ ! -e /tmp/.X11-unix/X97 ]; then
+    if ! pgrep -f "Xvfb :97" >/dev/null; then
+        rm -f /tmp/.X97-lock /tmp/.X11-unix/X97
         Xvfb :97 -screen 0 1280x1024x24 >/dev/null 2>&1 &
         sleep 2
         openbox >/dev/null 2>&1 &
