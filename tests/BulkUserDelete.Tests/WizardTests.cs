@@ -27,7 +27,9 @@ namespace BulkUserDelete.Tests
         public void PageOneRoutesDeleteAndReportToPageTwoAndResetToPageTwoB()
         {
             Wizard.Login();
-            Assert.True(Wizard.Run(() => Page1_MainForm.Default.radioDeleteUsersWithMailboxes.Checked));
+            // a page 1 as the program starts it; the shared one keeps the choice of the tests before
+            Assert.True(Wizard.Run(() => { using (var fresh = new Page1_MainForm()) return fresh.radioDeleteUsersWithMailboxes.Checked; }));
+            Wizard.Run(() => Page1_MainForm.Default.radioDeleteUsersWithMailboxes.Checked = true);
             Wizard.Click(Page1_MainForm.Default.buttonNext);
             Assert.True(Wizard.Run(() => Page2_ChooseReplacementUser.Default.Visible && !Page1_MainForm.Default.Visible));
             Assert.Equal("Delete Users with Mailboxes", Wizard.Run(() => Page2_ChooseReplacementUser.Default.labelTitle.Text));
