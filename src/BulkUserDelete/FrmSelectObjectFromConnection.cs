@@ -116,14 +116,6 @@ namespace BulkUserDelete
             Close();
         }
 
-        private void gridResults_CellDoubleClick(object sender, DataGridViewCellEventArgs e)
-        {
-            if (e.RowIndex >= 0)
-            {
-                buttonOK_Click(sender, e);
-            }
-        }
-
         private void buttonCancel_Click(object sender, EventArgs e)
         {
             DialogResult = DialogResult.Cancel;
@@ -198,7 +190,6 @@ namespace BulkUserDelete
             this.gridResults.SelectionMode = System.Windows.Forms.DataGridViewSelectionMode.FullRowSelect;
             this.gridResults.Size = new System.Drawing.Size(512, 250);
             this.gridResults.TabIndex = 4;
-            this.gridResults.CellDoubleClick += new System.Windows.Forms.DataGridViewCellEventHandler(this.gridResults_CellDoubleClick);
             //
             // buttonOK
             //
