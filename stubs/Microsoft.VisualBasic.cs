@@ -19,18 +19,14 @@ namespace Microsoft.VisualBasic.FileIO
 {
     public enum FieldType
     {
-        Delimited,
-        FixedWidth
+        Delimited
     }
 
     public class MalformedLineException : Exception
     {
-        public MalformedLineException(string message, long lineNumber) : base(message)
+        public MalformedLineException(string message) : base(message)
         {
-            LineNumber = lineNumber;
         }
-
-        public long LineNumber { get; }
     }
 
     // Reads a delimited text file one record at a time; blank lines are skipped, fields are trimmed,
@@ -105,7 +101,7 @@ namespace Microsoft.VisualBasic.FileIO
                             string nextLine = _reader.ReadLine();
                             if (nextLine == null)
                             {
-                                throw new MalformedLineException("Line " + startLine + " has an unclosed quoted field.", startLine);
+                                throw new MalformedLineException("Line " + startLine + " has an unclosed quoted field.");
                             }
                             _lineNumber++;
                             field.Append('\n');
@@ -132,7 +128,7 @@ namespace Microsoft.VisualBasic.FileIO
                     }
                     if (i < line.Length && DelimiterAt(line, i) == null)
                     {
-                        throw new MalformedLineException("Line " + startLine + " has text after a closing quote.", startLine);
+                        throw new MalformedLineException("Line " + startLine + " has text after a closing quote.");
                     }
                 }
 
