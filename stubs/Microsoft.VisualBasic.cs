@@ -50,6 +50,9 @@ namespace Microsoft.VisualBasic.FileIO
 
         public bool HasFieldsEnclosedInQuotes { get; set; } = true;
 
+        // the text of the record that raised the last MalformedLineException
+        public string ErrorLine { get; private set; } = "";
+
         public void SetDelimiters(params string[] delimiters)
         {
             _delimiters = delimiters;
@@ -81,6 +84,7 @@ namespace Microsoft.VisualBasic.FileIO
             _lineNumber++;
             long startLine = _lineNumber;
             string line = _reader.ReadLine();
+            string record = line;
             var fields = new List<string>();
             var field = new StringBuilder();
             int i = 0;
@@ -101,9 +105,11 @@ namespace Microsoft.VisualBasic.FileIO
                             string nextLine = _reader.ReadLine();
                             if (nextLine == null)
                             {
+                                ErrorLine = record;
                                 throw new MalformedLineException("Line " + startLine + " has an unclosed quoted field.");
                             }
                             _lineNumber++;
+                            record += "\n" + nextLine;
                             field.Append('\n');
                             line = nextLine;
                             i = 0;
@@ -128,6 +134,7 @@ namespace Microsoft.VisualBasic.FileIO
                     }
                     if (i < line.Length && DelimiterAt(line, i) == null)
                     {
+                        ErrorLine = record;
                         throw new MalformedLineException("Line " + startLine + " has text after a closing quote.");
                     }
                 }

@@ -806,7 +806,8 @@ namespace BulkUserDelete
                         }
                         catch (Microsoft.VisualBasic.FileIO.MalformedLineException)
                         {
-                            _ = objFailLog.LogAsCsv(strArrLineItems, "Invalid line format");
+                            failureCount++;
+                            _ = objFailLog.LogAsCsv(new[] { objCsvFile.ErrorLine }, "Invalid line format");
                         }
                     }
 

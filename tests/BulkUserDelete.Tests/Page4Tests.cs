@@ -146,17 +146,19 @@ namespace BulkUserDelete.Tests
                                    "Jane again,,51002\n" +
                                    "Nobody,nobody,\n" +
                                    "Two users,jdoe,1003\n" +
+                                   "\"Bru\"ce,bwayne,1003\n" +
                                    "Short row\n");
             string[] aliases = Add("Users in this CSV file", csv);
             Assert.Equal(new[] { "bwayne", "jdoe" }, aliases);
             Assert.Equal(aliases, GridAliases(pCheckedOnly: true));
             Assert.Contains("3 good rows", Wizard.LastMessage);
-            Assert.Contains("3 rows that were malformed", Wizard.LastMessage);
+            Assert.Contains("4 rows that were malformed", Wizard.LastMessage);
             string failureLog = Directory.GetFiles(folder, "PARSING_FAILURES*").Single();
             string failures = File.ReadAllText(failureLog);
             Assert.Contains("No match found", failures);
             Assert.Contains("More than one match found", failures);
             Assert.Contains("Invalid column count", failures);
+            Assert.Contains("\"\"\"Bru\"\"ce,bwayne,1003\",\"Invalid line format\"", failures);
 
             File.Delete(failureLog);
             File.WriteAllText(csv, "EXTENSION\n1006\n");
