@@ -5,7 +5,7 @@
 # Run as root: it installs Debian packages and (re)loads the stand-in server's databases.
 set -e
 cd "$(dirname "$0")/.."
-packages="mono-complete xvfb openbox postgresql odbc-postgresql unixodbc libsqliteodbc"
+packages="mono-complete xvfb openbox x11-utils postgresql odbc-postgresql unixodbc libsqliteodbc"
 if ! dpkg -s $packages >/dev/null 2>&1; then
     apt-get update
     DEBIAN_FRONTEND=noninteractive apt-get install -y $packages
@@ -31,6 +31,7 @@ case "$1" in
         ;;
     start)
         dotnet build src/BulkUserDelete.csproj
+        export PATH="$PWD/stubs:$PATH"    # notepad.exe, the log viewer
         echo "Log in with server localhost, alias cucadmin, password cucadmin1 (display $DISPLAY)"
         mono src/bin/Debug/net48/BulkUserDelete.exe
         ;;
