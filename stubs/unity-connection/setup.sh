@@ -10,7 +10,12 @@ if [ -z "$cluster" ]; then
     pg_createcluster 15 main
     cluster="15 main"
 fi
-pg_lsclusters -h | awk 'NR == 1 { exit $4 == "online" ? 0 : 1 }' || pg_ctlcluster $cluster start
+if ! pg_lsclusters -h | awk 'NR == 1 { exit $4 == "online" ? 0 : 1 }'; then
+    # a socket lock left by a server that was not shut down (a machine restored from disk) names a pid
+    # that another process may now hold, and the server then refuses to start
+    rm -f /var/run/postgresql/.s.PGSQL.$(pg_lsclusters -h | awk 'NR == 1 { print $3 }').lock
+    pg_ctlcluster $cluster start
+fi
 
 sql() { runuser -u postgres -- psql -q -v ON_ERROR_STOP=1 "$@"; }
 sql -d postgres <<SQL
