@@ -154,7 +154,7 @@ namespace BulkUserDelete.Tests
         // Loads the stand-in server's sample data again (this drops the program's connection: log in again).
         public static void ReloadServer()
         {
-            var setup = new ProcessStartInfo("sh", Path.Combine(RepoRoot, "stubs", "unity-connection", "setup.sh"))
+            var setup = new ProcessStartInfo("sh", "\"" + Path.Combine(RepoRoot, "stubs", "unity-connection", "setup.sh") + "\"")
             {
                 UseShellExecute = false,
                 RedirectStandardOutput = true
