@@ -81,6 +81,7 @@ namespace BulkUserDelete
                     if (GlobalItems.bCheckForCancel())
                     {
                         Logger.Log(@"***User aborted the bulk delete reporting operation");
+                        oMDBConnection.Close();
                         return;
                     }
                     //Call Handler entry destinations
@@ -255,6 +256,7 @@ namespace BulkUserDelete
                     if (GlobalItems.bCheckForCancel())
                     {
                         Logger.Log(@"***User aborted the bulk delete reporting operation");
+                        oMDBConnection.Close();
                         return;
                     }
 
@@ -265,6 +267,7 @@ namespace BulkUserDelete
                 if (GlobalItems.bCheckForCancel())
                 {
                     Logger.Log(@"***User aborted the bulk delete reporting operation");
+                    oMDBConnection.Close();
                     return;
                 }
 
@@ -316,6 +319,7 @@ namespace BulkUserDelete
                 {
                     MessageBox.Show(@"Could not find ReportTemplate.HTM file in the installation directory - try reinstalling the appliation.", @"Error", MessageBoxButtons.OK, MessageBoxIcon.Stop);
                     myWriter.Close();
+                    oMDBConnection.Close();
                     return;
                 }
                 var sr = File.OpenText(executablepath + @"\ReportTemplate.htm");
@@ -355,6 +359,8 @@ namespace BulkUserDelete
                 if (GlobalItems.bCheckForCancel())
                 {
                     Logger.Log(@"***User aborted the bulk delete reporting operation");
+                    myWriter.Close();
+                    oMDBConnection.Close();
                     return;
                 }
             }
@@ -366,7 +372,7 @@ namespace BulkUserDelete
                 myWriter.WriteLine(@"</html>");
             }
             myWriter.Close();
-            rstUserDependencies.Close();
+            rstUserDependencies?.Close();
             rstUserDependencies = null;
             oMDBConnection.Close();
             Logger.Log(@"    Generated dependency report file: " + Page3_SelectReportOptions.Default.textReportFilePath.Text);
@@ -377,7 +383,7 @@ namespace BulkUserDelete
             if (!myDataReader.HasRows) return;
             while (myDataReader.Read())
             {
-                myWriter.WriteLine("\"" + strSubscriberAlias + "\",\"" + strSubscriberDisplayName.Trim() + "\",\"" + strSubscriberExtension + "\",\"" + myDataReader["ObjectTypeName"] + "\",\"" + myDataReader["ObjectName"].ToString().Trim() + "\",\"" + myDataReader["LinkDescription"].ToString().Trim() + "\"");
+                myWriter.WriteLine("\"" + strSubscriberAlias + "\",\"" + strSubscriberDisplayName.Trim().Replace("\"", "\"\"") + "\",\"" + strSubscriberExtension + "\",\"" + myDataReader["ObjectTypeName"] + "\",\"" + myDataReader["ObjectName"].ToString().Trim().Replace("\"", "\"\"") + "\",\"" + myDataReader["LinkDescription"].ToString().Trim() + "\"");
             }
         }
         private void AddDependencyInfoToHTMLOutput(StreamWriter myWriter, OleDbDataReader myDataReader, string strSubscriberAlias, string strSubscriberDisplayName, string strSubscriberExtension)
