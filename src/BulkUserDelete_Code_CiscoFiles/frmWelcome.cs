@@ -142,6 +142,7 @@ namespace BulkUserDelete
                         Cisco.Utility.Logger.Log("(warning) fetching users detials while activating Page2_ChooseReplacementUser. Skipping record reading.", true, true, false, false, false, false, false);
                     }
                 }
+                odbcDataReaderRow?.Close();
             }
             else
             {
