@@ -146,8 +146,7 @@ namespace BulkUserDelete
                     return false;
                 }
 
-                ulong numTestVal;
-                if (ulong.TryParse(txtNewPhonePassword.Text, out numTestVal) == false)
+                if (txtNewPhonePassword.Text.All(oChar => oChar >= '0' && oChar <= '9') == false)
                 {
                     MessageBox.Show("Phone passwords can contain only numbers", "Information", MessageBoxButtons.OK, MessageBoxIcon.Information);
                     return false;
