@@ -491,7 +491,7 @@ namespace BulkUserDelete
 	    }
 	    else if (fetchResult.Successful == false)
 	    {
-
+		    Logger.Log("(error) while fetching menu entries mapped to alternate contact number action. " + fetchResult.ErrorDetails.ToString(), true, true, false, false, false, false, false);
 	    }
 	    else
 	    {
@@ -526,7 +526,7 @@ namespace BulkUserDelete
 	    }
 	    else if (fetchResult.Successful == false)
 	    {
-
+		    Logger.Log("(error) while fetching alternate contact numbers for this user. " + fetchResult.ErrorDetails.ToString(), true, true, false, false, false, false, false);
 	    }
 	    else
 	    {
@@ -576,6 +576,7 @@ namespace BulkUserDelete
 	    }
 	    else if (fetchResult.Successful == false)
 	    {
+		    Logger.Log("(error) while fetching alternate extensions for this user. " + fetchResult.ErrorDetails.ToString(), true, true, false, false, false, false, false);
 		    return;
 	    }
 
