@@ -63,7 +63,8 @@ namespace BulkUserDelete
             Application.Exit();
         }
 
-        // Returns true once the Cancel button of Page5_Execute was pressed and the user confirms to stop.
+        // Returns true once the Cancel button of Page5_Execute was pressed and the user confirms to stop;
+        // the page then stays canceled, so that the rest of its run does not start.
         public static bool bCheckForCancel()
         {
             Application.DoEvents();
@@ -72,9 +73,9 @@ namespace BulkUserDelete
                 return false;
             }
 
-            Page5_Execute.Default.bCanceled = false;
-            return MessageBox.Show("Are you sure you want to stop the operation?  Press Yes to cancel the operation, no to continue.", "Cancel operation?",
-                                   MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes;
+            Page5_Execute.Default.bCanceled = MessageBox.Show("Are you sure you want to stop the operation?  Press Yes to cancel the operation, no to continue.", "Cancel operation?",
+                                                              MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes;
+            return Page5_Execute.Default.bCanceled;
         }
     }
 }

@@ -150,6 +150,15 @@ namespace BulkUserDelete.Tests
             Assert.Contains("User aborted the bulk delete operation", progress);
             Assert.StartsWith("bwayne,", SubscriberAliases());
             Assert.Contains("srogers", SubscriberAliases());
+
+            // Cancel, confirmed, while the dependency report is built stops the delete as well
+            PreparePage5("delete", new[] { "bbanner", "srogers" }, Path.GetTempFileName());
+            Wizard.Run(() => Page5.bCanceled = true);
+            progress = Go(DialogResult.OK, DialogResult.Yes);
+            Assert.Contains("User aborted the bulk delete reporting operation", progress);
+            Assert.DoesNotContain("Delete Users with Mailboxes", progress);
+            Assert.StartsWith("bbanner,", SubscriberAliases());
+            Assert.Contains("srogers", SubscriberAliases());
         }
     }
 }

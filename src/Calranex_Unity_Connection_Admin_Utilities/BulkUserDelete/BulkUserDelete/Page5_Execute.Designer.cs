@@ -181,7 +181,8 @@ namespace BulkUserDelete
                         {
                             ProgressBar1.Maximum = Page4_SelectUsers.Default.ConnectionRecordsDataGrid.Rows.Count;
                         }
-                        if (Page1_MainForm.Default.radioDeleteUsersWithMailboxes.Checked == true)
+                        //a stop confirmed during the dependency report (bCanceled stays set) stops the delete as well
+                        if (Page1_MainForm.Default.radioDeleteUsersWithMailboxes.Checked == true && (bCanceled == false || Page3_SelectReportOptions.Default.checkDontGenerateADependencyReport.Checked == true))
                         {
                             Logger.Log("[Delete Users with Mailboxes]", true, true, false, false, false, false, false);
                             Logger.Log("**** Deleteing users with mailboxes ****", true, true, false, false, false, false, false);
@@ -191,6 +192,7 @@ namespace BulkUserDelete
                     }
 
 		    //finish up
+		    bCanceled = false;
 		    ProgressBar1.Value = 0;
 		    textProgress.Refresh();
                     string strLogFileName = Logger.CurrentLogFileName;
