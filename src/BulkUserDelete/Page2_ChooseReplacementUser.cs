@@ -63,7 +63,7 @@ namespace BulkUserDelete
         {
             //Form Setup
             this.formPrev = Page1_MainForm.Default;
-            this.formNext = (Page3_SelectReportOptions)Page3_SelectReportOptions.Default;
+            this.formNext = Page3_SelectReportOptions.Default;
 
             buttonPrevious.Enabled = true;
             buttonNext.Enabled = false;
