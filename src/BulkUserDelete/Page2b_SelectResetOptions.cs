@@ -64,7 +64,7 @@ namespace BulkUserDelete
         }
 
         #region needed things for wizard
-        private void Page2_ChooseReplacementUser_Activated(object sender, EventArgs e)
+        private void Page2b_SelectResetOptions_Activated(object sender, EventArgs e)
         {
             labelTitle.Text = "Reset Users with Mailboxes - Reset Options";
         }
@@ -448,7 +448,7 @@ namespace BulkUserDelete
             this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
             this.Name = "Page2b_SelectResetOptions";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
-            this.Activated += new System.EventHandler(this.Page2_ChooseReplacementUser_Activated);
+            this.Activated += new System.EventHandler(this.Page2b_SelectResetOptions_Activated);
             this.Load += new System.EventHandler(this.Page2b_SelectResetOptions_Load);
             this.Controls.SetChildIndex(this.Panel1, 0);
             this.Panel1.ResumeLayout(false);
