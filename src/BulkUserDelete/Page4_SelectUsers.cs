@@ -305,14 +305,14 @@ namespace BulkUserDelete
         {
             string query = string.Empty;
             lblRowsInGrid.Text = "Users in grid: 0";
-            string statementMessageboxUserOrMailbox; // To append statement based on selection change.
+            string undeletableFilter; // To append statement based on selection change.
             if (Page1_MainForm.Default.radioResetUsersWithMailboxes.Checked)
             {
-                statementMessageboxUserOrMailbox = "";
+                undeletableFilter = "";
             }
             else
             {
-                statementMessageboxUserOrMailbox = " AND undeletable='0'";
+                undeletableFilter = " AND undeletable='0'";
             }
 
             switch (comboSubscriberSelectionType.Text.ToLower())
@@ -322,7 +322,7 @@ namespace BulkUserDelete
                         // Exclude the replacement user from the selection.
                         query =
                             "SELECT Alias, FirstName, LastName, DTMFAccessID, DisplayName,ObjectID, CallHandlerObjectId FROM vw_subscriber WHERE ObjectID<>'" +
-                            EscapeSqlText(Page2_ChooseReplacementUser.Default.textReplacementObjectID.Text.Trim()) + "'" + statementMessageboxUserOrMailbox;
+                            EscapeSqlText(Page2_ChooseReplacementUser.Default.textReplacementObjectID.Text.Trim()) + "'" + undeletableFilter;
                         break;
                     }
                 case "all inactive ldap users":
@@ -330,7 +330,7 @@ namespace BulkUserDelete
                         query =
                             "SELECT Alias, FirstName, LastName, DTMFAccessID, DisplayName,ObjectID, CallHandlerObjectId FROM vw_subscriber WHERE ObjectID<>'" +
                             EscapeSqlText(Page2_ChooseReplacementUser.Default.textReplacementObjectID.Text.Trim()) + "' AND (ldaptype=4 OR (ldaptype=0 AND LdapCcmUserId IS NOT NULL))" +
-                            statementMessageboxUserOrMailbox;
+                            undeletableFilter;
                         break;
                     }
                 case "users in this class of service":
@@ -344,7 +344,7 @@ namespace BulkUserDelete
                         query =
                             "SELECT Alias, FirstName, LastName, DTMFAccessID,DisplayName, ObjectID, CallHandlerObjectId from vw_Subscriber WHERE CosObjectId='" +
                             EscapeSqlText(textObjectID.Text.Trim()) + "' AND ObjectID<>'" + EscapeSqlText(Page2_ChooseReplacementUser.Default.textReplacementObjectID.Text.Trim()) + "' " +
-                            statementMessageboxUserOrMailbox;
+                            undeletableFilter;
                         break;
                     }
                 case "users in this public distribution list":
@@ -359,7 +359,7 @@ namespace BulkUserDelete
                         query =
                             "SELECT vw_Subscriber.Alias, vw_Subscriber.FirstName, vw_Subscriber.LastName, vw_Subscriber.DTMFAccessID, vw_Subscriber.DisplayName, vw_Subscriber.ObjectID, vw_Subscriber.CallHandlerObjectId FROM vw_Subscriber INNER JOIN vw_distributionlistmember ON vw_distributionlistmember.memberuserobjectid=vw_subscriber.objectid WHERE DistributionListobjectId='" +
                             EscapeSqlText(textObjectID.Text.Trim()) + "' AND vw_Subscriber.ObjectID<>'" +
-                            EscapeSqlText(Page2_ChooseReplacementUser.Default.textReplacementObjectID.Text.Trim()) + "' " + statementMessageboxUserOrMailbox;
+                            EscapeSqlText(Page2_ChooseReplacementUser.Default.textReplacementObjectID.Text.Trim()) + "' " + undeletableFilter;
                         break;
                     }
                 case "users in this extension range":
@@ -402,7 +402,7 @@ namespace BulkUserDelete
 
                         query =
                             "SELECT Alias, FirstName, LastName, DisplayName, ObjectID, DTMFAccessID, CallHandlerObjectId FROM vw_Subscriber WHERE PartitionObjectID IS NOT NULL AND DTMFAccessID::decimal BETWEEN " +
-                            parsedExtLowValue + " AND " + parsedExtHighValue + statementMessageboxUserOrMailbox + " AND vw_Subscriber.ObjectID<>'" +
+                            parsedExtLowValue + " AND " + parsedExtHighValue + undeletableFilter + " AND vw_Subscriber.ObjectID<>'" +
                             EscapeSqlText(Page2_ChooseReplacementUser.Default.textReplacementObjectID.Text.Trim()) + "'";
                         break;
                     }
@@ -435,7 +435,7 @@ namespace BulkUserDelete
                         query =
                             "SELECT Alias, FirstName, LastName, DTMFAccessID,DisplayName, ObjectID, CallHandlerObjectId from vw_Subscriber WHERE MediaSwitchObjectId='" +
                             EscapeSqlText(textObjectID.Text.Trim()) + "' AND ObjectID<>'" + EscapeSqlText(Page2_ChooseReplacementUser.Default.textReplacementObjectID.Text.Trim()) + "' " +
-                            statementMessageboxUserOrMailbox;
+                            undeletableFilter;
                         break;
                     }
                 case "users with this string in their display name":
@@ -443,7 +443,7 @@ namespace BulkUserDelete
                         query =
                             "SELECT Alias, FirstName, LastName, DTMFAccessID,DisplayName,  ObjectID, CallHandlerObjectId from vw_Subscriber WHERE fn_tolower(DisplayName) LIKE '%" +
                             textGeneric.Text.ToLower().Trim().Replace("'", "''") + "%' AND ObjectID<>'" + EscapeSqlText(Page2_ChooseReplacementUser.Default.textReplacementObjectID.Text.Trim()) +
-                            "' " + statementMessageboxUserOrMailbox;
+                            "' " + undeletableFilter;
                         break;
                     }
                 case "users associated with this search partition":
@@ -457,7 +457,7 @@ namespace BulkUserDelete
                         query =
                             "SELECT Alias, FirstName, LastName, DTMFAccessID,DisplayName, ObjectID, CallHandlerObjectId from vw_Subscriber WHERE PartitionObjectId='" +
                             EscapeSqlText(textObjectID.Text.Trim()) + "' AND ObjectID<>'" + EscapeSqlText(Page2_ChooseReplacementUser.Default.textReplacementObjectID.Text.Trim()) + "' " +
-                            statementMessageboxUserOrMailbox;
+                            undeletableFilter;
                         break;
                     }
                 default:
