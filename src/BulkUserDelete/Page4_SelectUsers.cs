@@ -717,7 +717,7 @@ namespace BulkUserDelete
                         return;
                     }
 
-                    for (int i = 0, loopTo = strArrLineItems.Length - 1; i <= loopTo; i++)
+                    for (int i = 0; i < strArrLineItems.Length; i++)
                     {
                         if (strArrLineItems[i].Equals("ALIAS", StringComparison.OrdinalIgnoreCase))
                         {
