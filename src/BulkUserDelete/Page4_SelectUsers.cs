@@ -107,7 +107,7 @@ namespace BulkUserDelete
                 _ = MessageBox.Show("Please add users to grid first by clicking 'Add' button.", "Information",
                                     MessageBoxButtons.OK, MessageBoxIcon.Information);
             }
-            else if (IsAtLeastOneItemSelectedForRestore())
+            else if (IsAtLeastOneUserSelected())
             {
                 Page5_Execute.Default.buttonGO.Enabled = true;
                 return true;
@@ -626,7 +626,7 @@ namespace BulkUserDelete
         }
 
         // Returns true if at least one row in the grid is selected
-        public bool IsAtLeastOneItemSelectedForRestore()
+        public bool IsAtLeastOneUserSelected()
         {
             return ConnectionRecordsDataGrid.Rows.Cast<DataGridViewRow>().Any(oRow => oRow.Cells["selected"].Value.Equals(true));
         }
