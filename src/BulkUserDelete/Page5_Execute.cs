@@ -475,7 +475,7 @@ namespace BulkUserDelete
 
         private void DeleteAlternateContactNumbers(string strCallHandlerObjectID)
         {
-            DataTable dtSchd = null;
+            DataTable dtResults = null;
 
             Logger.Log("    * Removing all alternate contact numbers *", true, true, false, false, false, false, false);
 
@@ -485,8 +485,8 @@ namespace BulkUserDelete
 
 	    // update all the entries to ignore
 	    strSQL = "SELECT objectid, touchtonekey FROM vw_MenuEntry WHERE CallHandlerObjectID='" + strCallHandlerObjectID.Replace("'", "''") + "' AND Action= 7";
-	    fetchResult = GlobalItems.CurrentConnectionServer.DatabaseFunctions.FillDataTableBlocking(strSQL, out dtSchd);
-	    if ((dtSchd != null && dtSchd.Rows.Count == 0))
+	    fetchResult = GlobalItems.CurrentConnectionServer.DatabaseFunctions.FillDataTableBlocking(strSQL, out dtResults);
+	    if ((dtResults != null && dtResults.Rows.Count == 0))
 
 	    {
 		    Logger.Log("        No menu entries mapped to alternate contact number action", true, true, false, false, false, false, false);
@@ -499,7 +499,7 @@ namespace BulkUserDelete
 	    {
 
 
-		    foreach (DataRow row in dtSchd.Rows)
+		    foreach (DataRow row in dtResults.Rows)
 		    {
 			    Logger.Log("        Setting user input key:" + row["TouchToneKey"].ToString() + " to ignore", true, true, false, false, false, false, false);
 			    _dbFunctions.StartNewCommand("csp_MenuEntryModify", true);
@@ -514,15 +514,15 @@ namespace BulkUserDelete
 		    }
 	    }
 	// clean up the datatable
-	if(dtSchd != null)
+	if(dtResults != null)
 	{
-		dtSchd.Dispose();
+		dtResults.Dispose();
 	}
 
 	//Fetch the alternate contact number for a call handler.  		
 	strSQL = "select vw_alternatecontactnumber.displayname,vw_alternatecontactnumber.objectid FROM vw_AlternateContactNumber INNER JOIN vw_MenuEntry ON vw_MenuEntry.objectid = vw_alternatecontactnumber.menuentryobjectid WHERE vw_MenuEntry.callhandlerobjectid='" + strCallHandlerObjectID.Replace("'", "''") + "'";
-	fetchResult = GlobalItems.CurrentConnectionServer.DatabaseFunctions.FillDataTableBlocking(strSQL, out dtSchd);
-	    if ((dtSchd != null && dtSchd.Rows.Count == 0))
+	fetchResult = GlobalItems.CurrentConnectionServer.DatabaseFunctions.FillDataTableBlocking(strSQL, out dtResults);
+	    if ((dtResults != null && dtResults.Rows.Count == 0))
 	    {
 		    Logger.Log("        No alternate contact numbers stored for this user", true, true, false, false, false, false, false);
 	    }
@@ -534,7 +534,7 @@ namespace BulkUserDelete
 	    {
 
 
-		    foreach (DataRow row in dtSchd.Rows)
+		    foreach (DataRow row in dtResults.Rows)
 		    {
 			    if (string.IsNullOrEmpty(row["DisplayName"].ToString()) == true)
 			    {
@@ -554,26 +554,26 @@ namespace BulkUserDelete
 		    }
 	    }
 	// clean up the datatable
-	if(dtSchd != null)
+	if(dtResults != null)
 	{
-		dtSchd.Dispose();
+		dtResults.Dispose();
 	}
         }
 
         private void DeleteAlternateExtensions(string strSubscriberObjectID)
         {
-            DataTable dtSchd = null;
+            DataTable dtResults = null;
 
             Logger.Log("    * Removing all alternate extensions *", true, true, false, false, false, false, false);
 	string strSQL;
 
 	    //Fetch the  alternate extensions for this user
 	    strSQL = "SELECT objectid, DisplayName,DTMFAccessID FROM vw_DTMFAccessID WHERE parent_SubscriberObjectID='" + strSubscriberObjectID.Replace("'", "''") + "' AND idindex<>'0'";
-	    DbFetchResult fetchResult = GlobalItems.CurrentConnectionServer.DatabaseFunctions.FillDataTableBlocking(strSQL, out dtSchd);
-	    if ((dtSchd != null && dtSchd.Rows.Count == 0))
+	    DbFetchResult fetchResult = GlobalItems.CurrentConnectionServer.DatabaseFunctions.FillDataTableBlocking(strSQL, out dtResults);
+	    if ((dtResults != null && dtResults.Rows.Count == 0))
 	    {
 		    Logger.Log("        No alternate extensions found for this user", true, true, false, false, false, false, false);
-		    dtSchd.Dispose();
+		    dtResults.Dispose();
 		    return;
 	    }
 	    else if (fetchResult.Successful == false)
@@ -583,7 +583,7 @@ namespace BulkUserDelete
 	    }
 
 	    //cycle through each record and delete it
-	    foreach (DataRow row in dtSchd.Rows)
+	    foreach (DataRow row in dtResults.Rows)
 	    {
 		    Logger.Log("        Deleting extension: " + row["DTMFAccessID"].ToString(), true, true, false, false, false, false, false);
 		    _dbFunctions.StartNewCommand("csp_DTMFAccessIDDelete", true);
@@ -595,22 +595,22 @@ namespace BulkUserDelete
 		    }
 	    }
 	// clean up the datatable
-	dtSchd.Dispose();
+	dtResults.Dispose();
         }
 
         private void DeleteAlternateMWIs(string strSubscriberObjectID)
         {
-            DataTable dtSchd = null;
+            DataTable dtResults = null;
 
             Logger.Log("    * Removing all alternate MWIs *", true, true, false, false, false, false, false);
 
             //Fetch the alternate MWIs for this user
             string strSQL = "SELECT objectid, DisplayName FROM vw_NotificationMWI WHERE SubscriberObjectID='" + strSubscriberObjectID.Replace("'", "''") + "' AND DisplayName<>'MWI-1'";
-            DbFetchResult fetchResult = GlobalItems.CurrentConnectionServer.DatabaseFunctions.FillDataTableBlocking(strSQL, out dtSchd);
-            if ((dtSchd != null && dtSchd.Rows.Count == 0))
+            DbFetchResult fetchResult = GlobalItems.CurrentConnectionServer.DatabaseFunctions.FillDataTableBlocking(strSQL, out dtResults);
+            if ((dtResults != null && dtResults.Rows.Count == 0))
             {
                 Logger.Log("        No alternate MWIs found for this user", true, true, false, false, false, false, false);
-                dtSchd.Dispose();
+                dtResults.Dispose();
                 return;
             }
             else if (fetchResult.Successful == false)
@@ -619,7 +619,7 @@ namespace BulkUserDelete
             }
 
             //cycle through each record and delete it
-            foreach (DataRow row in dtSchd.Rows)
+            foreach (DataRow row in dtResults.Rows)
             {
 	            if (string.IsNullOrEmpty(row["DisplayName"].ToString()) == true)
 	            {
@@ -638,22 +638,22 @@ namespace BulkUserDelete
                 }
             }
             // clean up the datatable
-            dtSchd.Dispose();
+            dtResults.Dispose();
         }
 
         private void DeleteAlternateNames(string strSubscriberObjectID)
         {
-            DataTable dtSchd = null;
+            DataTable dtResults = null;
 
             Logger.Log("    * Removing all alternate names *", true, true, false, false, false, false, false);
 
 	    //Fetch the alternate names for this user
 	    string strSQL = "SELECT objectid, FirstName, LastName FROM vw_AlternateName WHERE UserObjectID='" + strSubscriberObjectID.Replace("'", "''") + "'";
-	    DbFetchResult fetchResult = GlobalItems.CurrentConnectionServer.DatabaseFunctions.FillDataTableBlocking(strSQL, out dtSchd);
-	    if ((dtSchd != null && dtSchd.Rows.Count == 0))
+	    DbFetchResult fetchResult = GlobalItems.CurrentConnectionServer.DatabaseFunctions.FillDataTableBlocking(strSQL, out dtResults);
+	    if ((dtResults != null && dtResults.Rows.Count == 0))
 	    {
 		    Logger.Log("        No alternate names found for this user", true, true, false, false, false, false, false);
-		    dtSchd.Dispose();
+		    dtResults.Dispose();
 		    return;
 	    }
 	    else if (fetchResult.Successful == false)
@@ -662,7 +662,7 @@ namespace BulkUserDelete
 	    }
 
 	    //cycle through each record and delete it
-	    foreach (DataRow row in dtSchd.Rows)
+	    foreach (DataRow row in dtResults.Rows)
 	    {
 		    Logger.Log("        Deleting alternate name: " + row["FirstName"].ToString() + " " + row["LastName"].ToString(), true, true, false, false, false, false, false);
 		    _dbFunctions.StartNewCommand("csp_AlternateNameDelete", true);
@@ -674,20 +674,20 @@ namespace BulkUserDelete
 		    }
 	    }
 	// clean up the datatable
-	dtSchd.Dispose();
+	dtResults.Dispose();
         }
 
         private void ResetGreetings(string strCallHandlerObjectID)
         {
-            DataTable dtSchd = null;
+            DataTable dtResults = null;
 
             Logger.Log("    * Resetting all custom recorded greetings to play system prompts *", true, true, false, false, false, false, false);
 	string strSQL;
 
 	    //Fetch the greetings for this call handler
 	    strSQL = "SELECT GreetingType FROM vw_greeting WHERE CallHandlerObjectID='" + strCallHandlerObjectID.Replace("'", "''") + "' AND PlayWhat='1'";
-	    DbFetchResult fetchResult = GlobalItems.CurrentConnectionServer.DatabaseFunctions.FillDataTableBlocking(strSQL, out dtSchd);
-	    if ((dtSchd != null && dtSchd.Rows.Count == 0))
+	    DbFetchResult fetchResult = GlobalItems.CurrentConnectionServer.DatabaseFunctions.FillDataTableBlocking(strSQL, out dtResults);
+	    if ((dtResults != null && dtResults.Rows.Count == 0))
 	    {
 		    Logger.Log("        No greetings set to play custom recording for this user", true, true, false, false, false, false, false);
 	    }
@@ -700,7 +700,7 @@ namespace BulkUserDelete
 
 
 		    //cycle through each record and reset it
-		    foreach (DataRow row in dtSchd.Rows)
+		    foreach (DataRow row in dtResults.Rows)
 		    {
 			    Logger.Log("        Resetting greeting: " + row["GreetingType"].ToString(), true, true, false, false, false, false, false);
 			    _dbFunctions.StartNewCommand("csp_GreetingModify", true);
@@ -715,16 +715,16 @@ namespace BulkUserDelete
 		    }
 	    }
 	// clean up the datatable
-	if(dtSchd != null)
+	if(dtResults != null)
 	{
-		dtSchd.Dispose();
+		dtResults.Dispose();
 	}
 
 	// delete all greetings stream files owned by this subscriber
 	Logger.Log("    * Removing all stream files for greetings owned by this subscriber *", true, true, false, false, false, false, false);
 	strSQL = "SELECT GreetingType, LanguageCode FROM vw_greetingstreamfile WHERE CallHandlerObjectID='" + strCallHandlerObjectID.Replace("'", "''") + "'";
-	fetchResult = GlobalItems.CurrentConnectionServer.DatabaseFunctions.FillDataTableBlocking(strSQL, out dtSchd);
-		if ((dtSchd != null && dtSchd.Rows.Count == 0))
+	fetchResult = GlobalItems.CurrentConnectionServer.DatabaseFunctions.FillDataTableBlocking(strSQL, out dtResults);
+		if ((dtResults != null && dtResults.Rows.Count == 0))
 		{
 			Logger.Log("        No greetings set to play custom recording for this user", true, true, false, false, false, false, false);
 		}
@@ -736,7 +736,7 @@ namespace BulkUserDelete
 		{
 
 	//cycle through each record and remove it
-			foreach (DataRow row in dtSchd.Rows)
+			foreach (DataRow row in dtResults.Rows)
 			{
 				Logger.Log("        Removing greeting stream: " + row["GreetingType"].ToString(), true , true, false, false, false, false, false);
 				_dbFunctions.StartNewCommand("csp_GreetingStreamFileDelete", true);
@@ -751,23 +751,23 @@ namespace BulkUserDelete
 			}
 		}
 	// clean up the datatable
-	if(dtSchd != null)
+	if(dtResults != null)
 	{
-		dtSchd.Dispose();
+		dtResults.Dispose();
 	}
         }
 
         private void DisableGreetings(string strCallHandlerObjectID)
         {
-            DataTable dtSchd = null;
+            DataTable dtResults = null;
 
             Logger.Log("    * Disabling all greetings but the standard and error greetings *", true, true, false, false, false, false, false);
 	string strSQL;
 
 	    //Fetch the greetings for this call handler
 	    strSQL = "SELECT GreetingType FROM vw_greeting WHERE CallHandlerObjectID='" + strCallHandlerObjectID.Replace("'", "''") +  "'";
-	    DbFetchResult fetchResult = GlobalItems.CurrentConnectionServer.DatabaseFunctions.FillDataTableBlocking(strSQL, out dtSchd);
-	    if ((dtSchd != null && dtSchd.Rows.Count == 0))
+	    DbFetchResult fetchResult = GlobalItems.CurrentConnectionServer.DatabaseFunctions.FillDataTableBlocking(strSQL, out dtResults);
+	    if ((dtResults != null && dtResults.Rows.Count == 0))
 	    {
 		    Logger.Log("(error) No greetings found for this user", true, true, false, false, false, false, false);
 	    }
@@ -779,7 +779,7 @@ namespace BulkUserDelete
 	    {
 
 		    //cycle through each record and disable it
-		    foreach (DataRow row in dtSchd.Rows)
+		    foreach (DataRow row in dtResults.Rows)
 		    {
 			    //disable all greetings
 			    if(string.Compare("Standard", row["GreetingType"].ToString()) != 0 && string.Compare("Error",row["GreetingType"].ToString()) != 0)
@@ -799,9 +799,9 @@ namespace BulkUserDelete
 	    }
 
 	    // clean up the datatable
-	    if(dtSchd != null)
+	    if(dtResults != null)
 	    {
-		dtSchd.Dispose();
+		dtResults.Dispose();
 	    }
         }
 
@@ -856,15 +856,15 @@ namespace BulkUserDelete
         {
 	string strSQL;
 	DbFetchResult fetchResult;
-	DataTable dtSchd = null;
+	DataTable dtResults = null;
 
 
         Logger.Log("    * Deactivating any active notification devices *", true, true, false, false, false, false, false);
 
 	    //Fetch the active notification devices for this user
 	    strSQL = "SELECT vw_notificationdevice.ObjectID, vw_notificationdevice.DeviceName from vw_notificationdevice WHERE subscriberobjectid='" + strSubscriberObjectID.Replace("'", "''") + "' AND vw_notificationdevice.Active='1'";
-	    fetchResult = GlobalItems.CurrentConnectionServer.DatabaseFunctions.FillDataTableBlocking(strSQL, out dtSchd);
-	    if ((dtSchd != null && dtSchd.Rows.Count==0))
+	    fetchResult = GlobalItems.CurrentConnectionServer.DatabaseFunctions.FillDataTableBlocking(strSQL, out dtResults);
+	    if ((dtResults != null && dtResults.Rows.Count==0))
 	    {
 		    Logger.Log("        No active notification devices found for this user", true, true, false, false, false, false, false);
 		    return;
@@ -876,7 +876,7 @@ namespace BulkUserDelete
 	    else
 	    {
 		    //cycle through each record and deactivate it
-		    foreach (DataRow row in dtSchd.Rows)
+		    foreach (DataRow row in dtResults.Rows)
 		    {
 			    if(string.Compare("Pager",row["DeviceName"].ToString()) == 0)
 			    {
@@ -1081,17 +1081,17 @@ namespace BulkUserDelete
 
         private void DeletePrivateLists(string strSubscriberObjectID)
         {
-            DataTable dtSchd = null;
+            DataTable dtResults = null;
 
             Logger.Log("    * Removing all private lists *", true, true, false, false, false, false, false);
 
 	    //Fetch all user's lists lid
 	    string strSQL = "SELECT objectid, DisplayName FROM vw_personalgroup WHERE userObjectID='" + strSubscriberObjectID.Replace("'", "''") + "'";
-	    DbFetchResult fetchResult = GlobalItems.CurrentConnectionServer.DatabaseFunctions.FillDataTableBlocking(strSQL, out dtSchd);
-	    if ((dtSchd != null && dtSchd.Rows.Count == 0))
+	    DbFetchResult fetchResult = GlobalItems.CurrentConnectionServer.DatabaseFunctions.FillDataTableBlocking(strSQL, out dtResults);
+	    if ((dtResults != null && dtResults.Rows.Count == 0))
 	    {
 		    Logger.Log("        No lists found for this user", true, true, false, false, false, false, false);
-		    dtSchd.Dispose();
+		    dtResults.Dispose();
 		    return;
 	    }
 	    else if (fetchResult.Successful == false)
@@ -1100,7 +1100,7 @@ namespace BulkUserDelete
 	    }
 
 	    //cycle through each record and delete it
-	    foreach (DataRow row in dtSchd.Rows)
+	    foreach (DataRow row in dtResults.Rows)
 	    {
 		    Logger.Log("        Deleting list: " + row["DisplayName"].ToString(), true, true, false, false, false, false, false);
 		    _dbFunctions.StartNewCommand("csp_personalgroupdelete", true);
@@ -1112,7 +1112,7 @@ namespace BulkUserDelete
 		    }
 	    }
 	// clean up the datatable
-	dtSchd.Dispose();
+	dtResults.Dispose();
         }
 
         private void ResetTUIPassword(string strSubscriberObjectID,string strNewPW)
