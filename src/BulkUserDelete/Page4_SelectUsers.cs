@@ -774,22 +774,22 @@ namespace BulkUserDelete
                             else
                             {
                                 // Get alias and extension
-                                string strArrAlias = "";
-                                string strArrExtension = "";
+                                string strAlias = "";
+                                string strExtension = "";
                                 if (aliasColumn > -1)
                                 {
-                                    strArrAlias = strArrLineItems[aliasColumn];
+                                    strAlias = strArrLineItems[aliasColumn];
                                 }
 
                                 if (extensionColumn > -1)
                                 {
-                                    strArrExtension = strArrLineItems[extensionColumn];
+                                    strExtension = strArrLineItems[extensionColumn];
                                 }
 
-                                if (!AddSubscriberByAliasOrExtension(strArrAlias, strArrExtension, out int pMatchCount))
+                                if (!AddSubscriberByAliasOrExtension(strAlias, strExtension, out int matchCount))
                                 {
                                     failureCount++;
-                                    if (pMatchCount == 0)
+                                    if (matchCount == 0)
                                     {
                                         _ = objFailLog.LogAsCsv(strArrLineItems, "No match found for user by alias or extension");
                                     }
